@@ -1,0 +1,9 @@
+namespace AutoMate.Plugins.Terminal
+{
+	/// <summary>
+	/// Definition of the Terminal plug-in, named by TerminalPluginRuntime.
+	/// </summary>
+	public class TerminalPlugin
+	{
+	}
+}
