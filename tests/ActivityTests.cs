@@ -78,7 +78,7 @@ namespace AutoMate.Plugins.Terminal.Tests
 		}
 
 		[Fact]
-		public void WaitFor_ValueAcrossRowsOnlyWithWrapAndCaseWhenAsked()
+		public void WaitFor_WrapsRowsMatchesCaseAsAskedAndWaitsForTheCursor()
 		{
 			Run(typeof(ConnectActivity), Session(Emulations.VT100));
 			Send(new string('x', 76) + "abcdefgh");
