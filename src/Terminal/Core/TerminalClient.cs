@@ -100,7 +100,9 @@ namespace AutoMate.Plugins.Terminal.Core
 			int timeout = Milliseconds(term.Timeout, term.Measure);
 			if (term.promptWaitType == PromptWaitTypes.Before || term.promptWaitType == PromptWaitTypes.BeforeAndAfter)
 				AwaitPrompt(runtime, timeout, -1, 0);
-			int line = Lines().Length - Screen().Length + CursorRow - 1;
+			int line;
+			Lines(out line);
+			line += CursorRow - 1;
 			int column = CursorColumn - 1;
 			if (RebexTerminal != null)
 				RebexTerminal.TerminalRuntimeUI.SendToServer(term.text);
@@ -188,11 +190,18 @@ namespace AutoMate.Plugins.Terminal.Core
 		}
 
 		/// <summary>
-		/// The scrollback's lines and then the screen's.
+		/// The scrollback's lines and then the screen's, with the index of the screen's first.
 		/// </summary>
-		private string[] Lines()
+		private string[] Lines(out int top)
 		{
-			return RebexTerminal != null ? RebexTerminal.TerminalRuntimeUI.GetLines(true) : CybeleTerminal.Iobj.Screen();
+			if (CybeleTerminal != null)
+			{
+				top = 0;
+				return CybeleTerminal.Iobj.Screen();
+			}
+			string[] lines = RebexTerminal.TerminalRuntimeUI.GetLines(true);
+			top = lines.Length - RebexTerminal.TerminalRuntimeUI.Rows;
+			return lines;
 		}
 
 		/// <summary>
@@ -202,8 +211,8 @@ namespace AutoMate.Plugins.Terminal.Core
 		{
 			Await(runtime, timeout, () =>
 			{
-				string[] lines = Lines();
-				int top = lines.Length - Screen().Length;
+				int top;
+				string[] lines = Lines(out top);
 				int first = line < 0 ? top : line;
 				if (term.Scope == Scopes.CursorLine)
 				{
