@@ -73,7 +73,9 @@ namespace AutoMate.Plugins.Terminal.Tests
 		{
 			Run(typeof(ConnectActivity), Session(emulation));
 			Send("Hello World");
-			Run(typeof(WaitForActivity), Wait(WaitFors.Value_At_Cursor, "w.rld", true));
+			WaitForBinder binder = Wait(WaitFors.Value_At_Cursor, "w.rld", true);
+			binder.CursorRow = binder.CursorColumn = "";
+			Run(typeof(WaitForActivity), binder);
 			Assert.Equal("World", action.Variables["v"]);
 		}
 

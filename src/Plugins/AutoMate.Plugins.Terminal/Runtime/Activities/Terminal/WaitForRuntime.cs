@@ -35,8 +35,8 @@ namespace AutoMate.Plugins.Terminal.Runtime.Activities.Terminal
                 tc.bCaseSensitive = binder.bchbCaseSensitive;
                 tc.bWait_RegEx = binder.bchbTextisre;
                 tc.WaitScope = binder.Scope;
-                tc.cursorRow = Convert.ToInt32(binder.CursorRow);
-                tc.cursorCol = Convert.ToInt32(binder.CursorColumn);
+                tc.cursorRow = string.IsNullOrWhiteSpace(binder.CursorRow) ? 0 : Convert.ToInt32(binder.CursorRow);
+                tc.cursorCol = string.IsNullOrWhiteSpace(binder.CursorColumn) ? 0 : Convert.ToInt32(binder.CursorColumn);
                 tc.Timeout = binder.Timeout;
                 tc.Measure = binder.TimeUnit;
 
