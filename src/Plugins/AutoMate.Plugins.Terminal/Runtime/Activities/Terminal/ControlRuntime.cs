@@ -35,12 +35,8 @@ namespace AutoMate.Plugins.Terminal.Runtime.Activities.Terminal
 
                 if (binder.ControlAction == ControlActions.Wait_For_X_Ms)
                 {
-                    int temp;
-                    int temp2;
-                    int.TryParse(binder.CursorRow, out temp);
-                    int.TryParse(binder.CursorCol, out temp2);
-                    tc.cursorRow = temp;
-                    tc.cursorCol = temp2;
+                    int.TryParse(binder.CursorRow, out tc.cursorRow);
+                    int.TryParse(binder.CursorCol, out tc.cursorCol);
                 }
                 #endregion
                 if (this.Action.Sessions[binder.SessionName] != null)
