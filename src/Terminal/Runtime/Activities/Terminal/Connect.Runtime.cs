@@ -99,7 +99,7 @@ namespace AutoMate.Plugins.Terminal.Runtime.Activities.Terminal
 
 			// connect to terminal emulator
 			Log("Attempting connection to {0} via {1} on port {2} using emulation type {3}...", term.hostname, term.ConnectionType, term.port, term.emulation);
-			if ((int)term.emulation <= 5)
+			if (term.emulation <= Emulations.XTerm)
 			{
 				term.emultype = EmulatorType.Rebex;
 
